@@ -1,0 +1,82 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Reflection;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media.Animation;
+using System.Windows.Media.Effects;
+using WinForms = System.Windows.Forms;
+
+namespace PulsemanSetup
+{
+    internal static class Program
+    {
+        /// <summary>
+        /// WPF windows require a single-threaded apartment.
+        /// </summary>
+        [STAThread]
+        static int Main(string[] args)
+        {
+            // El exe se llama "Desinstalar.exe" cuando el instalador lo deja en la carpeta.
+            string exeName = Path.GetFileNameWithoutExtension(Assembly.GetExecutingAssembly().Location);
+            // Either the flag or the renamed exe alone forces uninstall mode.
+            bool forcedUninstall = args.Any(a => a.Equals("/uninstall", StringComparison.OrdinalIgnoreCase))
+                                   || exeName.Equals("Desinstalar", StringComparison.OrdinalIgnoreCase);
+
+            // --- Prueba automatizada de desinstalación ---------------------------
+            // Pulseman-Desinstalar.exe /unselftest <carpetaTemporal>
+            if (args.Length >= 2 && args[0] == "/unselftest")
+            {
+                var appT = new Application();
+                var wT = new SetupWindow(selftest: true, targetDir: args[1]);
+                wT.RunUninstallTest();
+                appT.Run(wT.Window);
+                return 0;
+            }
+
+            // --- Modos de prueba automatizados ----------------------------------
+            // Pulseman-Setup.exe /shot PageX
+            // Pulseman-Setup.exe /selftest PageX
+            if (args.Length >= 3 && (args[0] == "/shot" || args[0] == "/selftest"))
+            {
+                var app = new Application();
+                var win = new SetupWindow(selftest: args[0] == "/shot" && args[1] == "PageUninstall");
+                win.RunTest(args);
+                app.Run(win.Window);
+                return 0;
+            }
+
+            // Primer argumento que NO empieza por '/': ruta indicada por línea de comandos.
+            string recordingOverride = args.FirstOrDefault(a => !a.StartsWith("/"));
+
+            // Relaunches only when no path was given; the copy receives the folder as an argument,
+            // so it skips this branch instead of relaunching again.
+            if (forcedUninstall && recordingOverride == null)
+            {
+                // Volver a lanzarnos desde fuera de la carpeta de instalación (no se puede borrar a sí mismo).
+                recordingOverride = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
+                // The fixed name with overwrite replaces any copy left by an earlier run.
+                string temp = Path.Combine(Path.GetTempPath(), "Pulseman-Desinstalar.exe");
+                try
+                {
+                    File.Copy(Assembly.GetExecutingAssembly().Location, temp, overwrite: true);
+                    // The path is quoted so folders with spaces stay one argument, and /uninstall
+                    // is passed because the temp copy's name is not "Desinstalar".
+                    var psi = new ProcessStartInfo(temp, "/uninstall \"" + recordingOverride + "\"") { UseShellExecute = false };
+                    Process.Start(psi);
+                    // Exiting at once lets the original exe in the install folder be deleted.
+                    return 0;
+                }
+                catch { /* si falla la copia, se desinstala desde aquí mismo */ }
+            }
+
+            var app2 = new Application();
+            var window = new SetupWindow(forcedUninstall, recordingOverride);
+            app2.Run(window.Window);
+            return 0;
+        }
+    }
+}
