@@ -4,6 +4,7 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Reflection;
+using System.Security.Cryptography;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
@@ -77,6 +78,28 @@ namespace PulsemanSetup
             var window = new SetupWindow(forcedUninstall, recordingOverride);
             app2.Run(window.Window);
             return 0;
+        }
+
+        /// <summary>The file's SHA-1, in Build.RomSha1's format.</summary>
+        internal static string Sha1(string path)
+        {
+            using (var sha = SHA1.Create())
+            using (var file = File.OpenRead(path))
+            {
+                return BitConverter.ToString(sha.ComputeHash(file)).Replace("-", "").ToLowerInvariant();
+            }
+        }
+
+        /// <summary>Copia la ROM y el desinstalador; otra ROM no escribe nada.</summary>
+        internal static void Install(string rom, string dir)
+        {
+            if (Sha1(rom) != Build.RomSha1)
+            {
+                throw new InvalidDataException("La ROM no es la esperada.");
+            }
+            Directory.CreateDirectory(dir);
+            File.Copy(rom, Path.Combine(dir, "Pulseman.md"), overwrite: true);
+            File.Copy(Assembly.GetExecutingAssembly().Location, Path.Combine(dir, "Desinstalar.exe"), overwrite: true);
         }
     }
 }
