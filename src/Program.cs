@@ -101,5 +101,16 @@ namespace PulsemanSetup
             File.Copy(rom, Path.Combine(dir, "Pulseman.md"), overwrite: true);
             File.Copy(Assembly.GetExecutingAssembly().Location, Path.Combine(dir, "Desinstalar.exe"), overwrite: true);
         }
+
+        /// <summary>Borra lo que deja Install, y la carpeta si queda vacía.</summary>
+        internal static void Uninstall(string dir)
+        {
+            File.Delete(Path.Combine(dir, "Pulseman.md"));
+            File.Delete(Path.Combine(dir, "Desinstalar.exe"));
+            if (!Directory.EnumerateFileSystemEntries(dir).Any())
+            {
+                Directory.Delete(dir);
+            }
+        }
     }
 }

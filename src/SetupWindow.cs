@@ -50,8 +50,20 @@ namespace PulsemanSetup
                     panel.Children.Add(child);
                 }
             }
+            else if (page == "PageUninstall")
+            {
+                status.Text = "Desinstalando Pulseman de " + targetDir + "...";
+                // Showing the page for a picture deletes nothing.
+                if (!selftest)
+                {
+                    Window.Loaded += (s, e) => Uninstall();
+                }
+            }
             panel.Children.Add(status);
         }
+
+        /// <summary>PageUninstall's step.</summary>
+        void Uninstall() => Run(() => Program.Uninstall(targetDir), "Pulseman se ha desinstalado de " + targetDir);
 
         /// <summary>Does a page's work, then shows PageDone with its text, or the error on the page.</summary>
         void Run(Action work, string done)

@@ -15,5 +15,20 @@ namespace PulsemanSetup.Tests
             Assert.False(Directory.Exists(dir));
             File.Delete(dir + ".md");
         }
+
+        [Fact]
+        public void UninstallKeepsOtherFiles()
+        {
+            var dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
+            foreach (var file in new[] { "Pulseman.md", "Desinstalar.exe", "otro" })
+            {
+                File.WriteAllText(Path.Combine(dir, file), "");
+            }
+            Program.Uninstall(dir);
+            Assert.Equal(new[] { Path.Combine(dir, "otro") }, Directory.GetFileSystemEntries(dir));
+            File.Delete(Path.Combine(dir, "otro"));
+            Program.Uninstall(dir);
+            Assert.False(Directory.Exists(dir));
+        }
     }
 }
