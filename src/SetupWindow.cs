@@ -25,6 +25,39 @@ namespace PulsemanSetup
             Show(uninstall ? "PageUninstall" : "PageInstall");
         }
 
+        /// <summary>/shot PageX file.png y /selftest PageX carpeta.</summary>
+        public void RunTest(string[] args)
+        {
+            if (args[0] == "/selftest")
+            {
+                targetDir = args[2];
+            }
+            else
+            {
+                Window.ContentRendered += (s, e) =>
+                {
+                    // The panel sits at the window's top left corner, so the picture holds the whole page.
+                    var bitmap = new RenderTargetBitmap((int)panel.ActualWidth, (int)panel.ActualHeight, 96, 96, PixelFormats.Pbgra32);
+                    bitmap.Render(panel);
+                    var png = new PngBitmapEncoder();
+                    png.Frames.Add(BitmapFrame.Create(bitmap));
+                    using (var file = File.Create(args[2]))
+                    {
+                        png.Save(file);
+                    }
+                    Window.Close();
+                };
+            }
+            Show(args[1]);
+        }
+
+        /// <summary>/unselftest: uninstalls with nobody at the keyboard, then closes.</summary>
+        public void RunUninstallTest()
+        {
+            Show("PageUninstall");
+            Window.Loaded += (s, e) => { Uninstall(); Window.Close(); };
+        }
+
         /// <summary>Shows PageInstall, PageUninstall or PageDone, with its status line.</summary>
         void Show(string page, string text = "")
         {
