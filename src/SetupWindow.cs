@@ -11,7 +11,7 @@ namespace PulsemanSetup
     internal sealed class SetupWindow
     {
         public readonly Window Window;
-        readonly StackPanel panel = new StackPanel();
+        readonly StackPanel panel = new StackPanel { Background = SystemColors.WindowBrush };
         readonly TextBlock status = new TextBlock();
         readonly bool selftest;
         string targetDir;
@@ -36,7 +36,7 @@ namespace PulsemanSetup
             {
                 Window.ContentRendered += (s, e) =>
                 {
-                    // The panel sits at the window's top left corner, so the picture holds the whole page.
+                    // The panel sits at the window's top left corner so the picture holds the whole page.
                     var bitmap = new RenderTargetBitmap((int)panel.ActualWidth, (int)panel.ActualHeight, 96, 96, PixelFormats.Pbgra32);
                     bitmap.Render(panel);
                     var png = new PngBitmapEncoder();
