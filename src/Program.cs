@@ -51,14 +51,14 @@ namespace PulsemanSetup
             }
 
             // Primer argumento que NO empieza por '/': ruta indicada por línea de comandos.
-            string recordingOverride = args.FirstOrDefault(a => !a.StartsWith("/"));
+            string targetDir = args.FirstOrDefault(a => !a.StartsWith("/"));
 
             // Relaunches only when no path was given; the copy receives the folder as an argument,
             // so it skips this branch instead of relaunching again.
-            if (forcedUninstall && recordingOverride == null)
+            if (forcedUninstall && targetDir == null)
             {
                 // Volver a lanzarnos desde fuera de la carpeta de instalación (no se puede borrar a sí mismo).
-                recordingOverride = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
+                targetDir = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
                 // The fixed name with overwrite replaces any copy left by an earlier run.
                 string temp = Path.Combine(Path.GetTempPath(), "Pulseman-Desinstalar.exe");
                 try
@@ -66,7 +66,7 @@ namespace PulsemanSetup
                     File.Copy(Assembly.GetExecutingAssembly().Location, temp, overwrite: true);
                     // The path is quoted so folders with spaces stay one argument, and /uninstall
                     // is passed because the temp copy's name is not "Desinstalar".
-                    var psi = new ProcessStartInfo(temp, "/uninstall \"" + recordingOverride + "\"") { UseShellExecute = false };
+                    var psi = new ProcessStartInfo(temp, "/uninstall \"" + targetDir + "\"") { UseShellExecute = false };
                     Process.Start(psi);
                     // Exiting at once lets the original exe in the install folder be deleted.
                     return 0;
@@ -75,7 +75,7 @@ namespace PulsemanSetup
             }
 
             var app2 = new Application();
-            var window = new SetupWindow(forcedUninstall, recordingOverride);
+            var window = new SetupWindow(forcedUninstall, targetDir);
             app2.Run(window.Window);
             return 0;
         }
