@@ -1,11 +1,3 @@
-using System;
-using System.IO.Compression;
-using System.Security.Cryptography;
-using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Threading;
-using FwkBorder = System.Windows.Controls.Border;
-
 namespace PulsemanSetup
 {
     /// <summary>Build-time constants.</summary>
